@@ -1,0 +1,71 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks itself collected; NetworkLevel.Update then destroys it and FXManager or a local sound
+/// plays the effect.
+/// </summary>
+public class PickupObject : MonoBehaviour
+{
+    public string PickupType;
+    public GameObject mySpawner;
+    private FXManager fxManager;
+
+    public GameObject SpringSound;
+    public GameObject BottleSound;
+    public GameObject RocketSound;
+
+    public bool pickedUp;
+
+    private bool isSinglePlayer;
+    
+    void Start()
+    {
+
+        fxManager = FindObjectOfType(typeof(FXManager)) as FXManager;
+        isSinglePlayer = GameManager.Instance.getSinglePlayer();
+
+        pickedUp = false;
+    }
+
+    public void CollectMe()
+    {
+
+        Debug.Log("Picked up " + PickupType);
+        if (isSinglePlayer) {
+            GameObject obj;
+
+            string type = PickupType;
+
+            this.pickedUp = true;
+
+            // PickupType must be "Spring", "Bottle" or "Rocket"; any other value plays no sound.
+            switch(type) {
+                case "Spring":
+                    obj = (GameObject)Instantiate(SpringSound, transform.position, Quaternion.identity);
+                    break;
+                case "Bottle":
+                    obj = (GameObject)Instantiate(BottleSound, transform.position, Quaternion.identity);
+                    break;
+                case "Rocket":
+                    obj = (GameObject)Instantiate(RocketSound, transform.position, Quaternion.identity);
+                    break;
+            }
+            
+
+        } else {
+		    Debug.Log("Players in room" + PhotonNetwork.playerList.Length );
+            
+            // The effect is broadcast through FXManager's view and buffered so every client plays
+            // it.
+            fxManager.GetComponent<PhotonView>().RPC("PickupFX", PhotonTargets.AllBuffered, this.transform.position, PickupType);
+
+		    // Set after the RPC; the master's Update then removes the object across the room.
+		    this.pickedUp = true;
+        }
+	
+    }
+
+    void Update()
+    {
+    }
+}
