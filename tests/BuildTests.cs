@@ -79,7 +79,7 @@ public class ExitLevelTests : GameTest {
 	[InlineData(400, "UnlockedBigGlove")]
 	public void TheKillCountChoosesTheUnlockScreen (int kills, string expected) {
 		foreach (string name in new[] { "Level", "MainMenu", "UnlockedPlayer", "UnlockedTwentyNiner", "UnlockedTurboSpeed", "UnlockedBigGlove" }) {
-			Scene(name);
+			AddScene(name);
 		}
 		Application.LoadLevel("Level");
 		Frames(1);
@@ -93,8 +93,8 @@ public class ExitLevelTests : GameTest {
 
 	[Fact]
 	public void AnUnlockAlreadyOwnedIsPassedOver () {
-		Scene("MainMenu");
-		Scene("UnlockedTwentyNiner");
+		AddScene("MainMenu");
+		AddScene("UnlockedTwentyNiner");
 		GameManager.Instance.setTurboSpeedAvailable(true);
 		GameManager.Instance.setKills(350);
 		GameManager.Instance.exitLevel();

@@ -17,6 +17,7 @@ namespace UnityEngine {
 		static readonly List<KeyValuePair<MonoBehaviour, IEnumerator>> coroutines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static bool buildingPrefab;
+		static List<Component> sceneAwakes;
 		internal static int pendingLevel = -1;
 		internal static int loadedLevel = -1;
 
@@ -81,7 +82,12 @@ namespace UnityEngine {
 			return objects.ToArray();
 		}
 
+		// While a scene is built, Awake waits until its objects are set up, as in a loaded scene.
 		internal static void Awake (Component c) {
+			if (sceneAwakes != null) {
+				sceneAwakes.Add(c);
+				return;
+			}
 			if (!c.gameObject.activeInHierarchy) {
 				return;
 			}
@@ -261,7 +267,13 @@ namespace UnityEngine {
 				}
 			}
 			loadedLevel = index;
+			sceneAwakes = new List<Component>();
 			sceneBuilders[sceneNames[index]]();
+			List<Component> awakes = sceneAwakes;
+			sceneAwakes = null;
+			foreach (Component c in awakes) {
+				Awake(c);
+			}
 		}
 
 		/// <summary>
@@ -337,7 +349,7 @@ namespace UnityEngine {
 			Assembly engine = typeof(Component).Assembly;
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsNotSerialized || (!f.IsPublic && t.Assembly != engine)) {
+					if (f.IsDefined(typeof(NonSerializedAttribute)) || (!f.IsPublic && t.Assembly != engine)) {
 						continue;
 					}
 					f.SetValue(to, Remap(f.GetValue(from), map));
@@ -401,7 +413,7 @@ namespace UnityEngine {
 		}
 
 		public static Object Load (string name) {
-			if (World.prefabs.TryGetValue(name, out GameObject prefab)) {
+			if (name != null && World.prefabs.TryGetValue(name, out GameObject prefab)) {
 				return prefab;
 			}
 			Debug.LogError("Resources.Load: no resource named '" + name + "'");
