@@ -196,6 +196,7 @@ public static class Scenes {
 			controls.cameraPivot = pivot.transform;
 			controls.cameraHUD = hudCamera.GetComponent<Camera>();
 			controls.rotationSpeed = new Vector2(120, 60);
+			controls.jumpSpeed = 20;
 			controls.parentGameObj = root;
 			controls.myStick = Stick(player, root);
 			character.player = player;

@@ -46,8 +46,8 @@ public class DisplayPlayerName : MonoBehaviour {
 					
 					
 					float offsetHeightFromHead = 0;
-					// Label height uses the world y of the player, not the screen position.
-					float labelY = player.transform.position.y + offsetHeightFromHead;
+					// GUI y counts from the top of the screen, screen points from the bottom.
+					float labelY = Screen.height - screenSpace.y + offsetHeightFromHead;
 					
 					// Centres a 100 pixel wide box on the player's screen x.
 					GUI.Label(new Rect(screenSpace.x-50.0f, labelY, 100, 100), "<color=#ffffff><size=18>"+_playerDisplayName+"</size></color>", guiStyle);

@@ -110,6 +110,7 @@ public class GameManager : Photon.MonoBehaviour {
 	void Start () {
 		DontDestroyOnLoad(this);
 		playerOneRot = Quaternion.identity;
+		isWebPlayer = Application.isWebPlayer;
 		loadPlayerPrefs();
     }
 
