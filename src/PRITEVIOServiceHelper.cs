@@ -10,7 +10,7 @@ using System.Xml.Serialization;
 using UnityEngine;
 
 public class PRITEVIOServiceHelper {
-	const string PRITEVIO_SERVICE_URL = "https://www.game-service.example/services/joust/v1/api/";
+	static string PRITEVIO_SERVICE_URL { get { return Environment.GetEnvironmentVariable("PRITEVIO_SERVICE_URL") ?? "https://www.game-service.example/services/joust/v1/api/"; } }
     
 	public class User {
 		public string NBBUID { get; set; }
