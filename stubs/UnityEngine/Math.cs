@@ -14,14 +14,6 @@ namespace UnityEngine {
 		public static implicit operator Vector3 (Vector2 v) {
 			return new Vector3(v.x, v.y, 0);
 		}
-
-		public static implicit operator Vector2 (Vector3 v) {
-			return new Vector2(v.x, v.y);
-		}
-
-		public override string ToString () {
-			return string.Format("({0:F1}, {1:F1})", x, y);
-		}
 	}
 
 	public struct Vector3 {
@@ -33,9 +25,6 @@ namespace UnityEngine {
 			this.x = x;
 			this.y = y;
 			this.z = z;
-		}
-
-		public Vector3 (float x, float y) : this(x, y, 0) {
 		}
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }

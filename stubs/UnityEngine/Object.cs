@@ -38,10 +38,6 @@ namespace UnityEngine {
 			return name;
 		}
 
-		public static Object Instantiate (Object original) {
-			return World.Instantiate(original, null, null);
-		}
-
 		public static Object Instantiate (Object original, Vector3 position, Quaternion rotation) {
 			return World.Instantiate(original, position, rotation);
 		}
@@ -80,9 +76,6 @@ namespace UnityEngine {
 
 		public string tag = "Untagged";
 		public int layer;
-
-		public GameObject () : this("New Game Object") {
-		}
 
 		public GameObject (string name) {
 			this.name = name;
@@ -206,10 +199,6 @@ namespace UnityEngine {
 
 		public T GetComponent<T> () {
 			return gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent (Type type) {
-			return gameObject.GetComponent(type);
 		}
 
 		public T[] GetComponents<T> () {

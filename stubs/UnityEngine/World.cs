@@ -281,7 +281,7 @@ namespace UnityEngine {
 		/// fields copied (every field of the engine's own), references into the copied hierarchy
 		/// pointing at the copies.
 		/// </summary>
-		internal static Object Instantiate (Object original, Vector3? position, Quaternion? rotation) {
+		internal static Object Instantiate (Object original, Vector3 position, Quaternion rotation) {
 			if (original == null) {
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			}
@@ -291,10 +291,8 @@ namespace UnityEngine {
 			List<GameObject> made = new List<GameObject>();
 			GameObject copy = CopyTree(source, null, map, made);
 			copy.name = source.name + "(Clone)";
-			if (position.HasValue) {
-				copy.transform.localPosition = position.Value;
-				copy.transform.localRotation = rotation.Value;
-			}
+			copy.transform.localPosition = position;
+			copy.transform.localRotation = rotation;
 			foreach (KeyValuePair<Object, Object> pair in map) {
 				if (pair.Key is Component from && !(from is Transform)) {
 					CopyFields(from, (Component)pair.Value, map);
