@@ -66,8 +66,8 @@ public static class Program {
 				Frames(2);
 				break;
 			case "type":
-				int start = line.IndexOf(words[1], line.IndexOf("type") + 4) + words[1].Length + 1;
-				((tk2dUITextInput)Field(words[1])).Text = start < line.Length ? line.Substring(start) : "";
+				string[] typed = line.Trim().Split(' ', 3);
+				((tk2dUITextInput)Field(typed[1])).Text = typed.Length > 2 ? typed[2] : "";
 				break;
 			case "tap":
 				GUI.Tap(Number(words[1]), Number(words[2]));

@@ -37,7 +37,7 @@ public class BotAI : MonoBehaviour {
 	public void UnstickBot () {
 		Vector3 offset = Random.insideUnitSphere * unstickRadius;
 		offset.y = 0;
-		GetComponent<BotController>().destination = transform.position + offset;
+		botController.destination = transform.position + offset;
 		unstickExpire = Time.time + unstickDuration;
 	}
 }

@@ -29,8 +29,8 @@ public abstract class GameTest : IDisposable {
 		}
 	}
 
-	protected static void AddScene (string name, Action build = null) {
-		World.RegisterScene(name, build ?? (() => { }));
+	protected static void AddScene (string name) {
+		World.RegisterScene(name, () => { });
 	}
 }
 
