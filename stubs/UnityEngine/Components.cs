@@ -134,7 +134,7 @@ namespace UnityEngine {
 	/// point inside its rect.
 	/// </summary>
 	public static class GUI {
-		public static Color color = Color.white;
+		public static Color color = new Color(1, 1, 1, 1);
 		public static int depth;
 		public static GUISkin skin = new GUISkin();
 

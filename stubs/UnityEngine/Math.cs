@@ -84,7 +84,7 @@ namespace UnityEngine {
 
 		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-		public static Quaternion AngleAxis (float angle, Vector3 axis) {
+		static Quaternion AngleAxis (float angle, Vector3 axis) {
 			Vector3 n = axis.normalized;
 			float half = angle * Mathf.Deg2Rad / 2;
 			float s = (float)Math.Sin(half);
@@ -122,7 +122,7 @@ namespace UnityEngine {
 			return Euler((float)Math.Asin(-f.y) * Mathf.Rad2Deg, (float)Math.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0);
 		}
 
-		public static Quaternion Inverse (Quaternion q) {
+		internal static Quaternion Inverse (Quaternion q) {
 			return new Quaternion(-q.x, -q.y, -q.z, q.w);
 		}
 
@@ -165,18 +165,18 @@ namespace UnityEngine {
 	}
 
 	public static class Mathf {
-		public const float Deg2Rad = (float)(Math.PI / 180);
-		public const float Rad2Deg = (float)(180 / Math.PI);
+		internal const float Deg2Rad = (float)(Math.PI / 180);
+		internal const float Rad2Deg = (float)(180 / Math.PI);
 
 		public static float Abs (float f) {
 			return Math.Abs(f);
 		}
 
-		public static float Clamp (float value, float min, float max) {
+		internal static float Clamp (float value, float min, float max) {
 			return value < min ? min : (value > max ? max : value);
 		}
 
-		public static float Clamp01 (float value) {
+		internal static float Clamp01 (float value) {
 			return Clamp(value, 0, 1);
 		}
 
@@ -232,7 +232,6 @@ namespace UnityEngine {
 		}
 
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
-		public static Color white { get { return new Color(1, 1, 1, 1); } }
 	}
 
 	public struct Rect {
@@ -270,11 +269,11 @@ namespace UnityEngine {
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
 
-		public bool Intersects (Bounds other) {
+		internal bool Intersects (Bounds other) {
 			return min.x < other.max.x && max.x > other.min.x && min.y < other.max.y && max.y > other.min.y && min.z < other.max.z && max.z > other.min.z;
 		}
 
-		public Vector3 ClosestPoint (Vector3 point) {
+		internal Vector3 ClosestPoint (Vector3 point) {
 			return new Vector3(Mathf.Clamp(point.x, min.x, max.x), Mathf.Clamp(point.y, min.y, max.y), Mathf.Clamp(point.z, min.z, max.z));
 		}
 	}
