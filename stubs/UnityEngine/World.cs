@@ -9,8 +9,7 @@ using System.Reflection;
 namespace UnityEngine {
 	public static class World {
 		static readonly List<GameObject> objects = new List<GameObject>();
-		static readonly List<string> sceneNames = new List<string>();
-		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
+		static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		static readonly HashSet<Object> pendingDestroys = new HashSet<Object>();
 		static readonly List<Invoke> invokes = new List<Invoke>();
@@ -33,8 +32,7 @@ namespace UnityEngine {
 
 		/// <summary>Registers a scene builder under its name, in build order.</summary>
 		public static void RegisterScene (string name, Action builder) {
-			sceneNames.Add(name);
-			sceneBuilders[name] = builder;
+			scenes.Add(new KeyValuePair<string, Action>(name, builder));
 		}
 
 		/// <summary>Builds a prefab: the objects made inside build live outside the world.</summary>
@@ -56,8 +54,7 @@ namespace UnityEngine {
 				}
 			}
 			objects.Clear();
-			sceneNames.Clear();
-			sceneBuilders.Clear();
+			scenes.Clear();
 			prefabs.Clear();
 			pendingDestroys.Clear();
 			invokes.Clear();
@@ -98,11 +95,11 @@ namespace UnityEngine {
 		}
 
 		internal static int SceneIndex (string name) {
-			return sceneNames.IndexOf(name);
+			return scenes.FindIndex(scene => scene.Key == name);
 		}
 
 		internal static string SceneName (int index) {
-			return index >= 0 && index < sceneNames.Count ? sceneNames[index] : null;
+			return index >= 0 && index < scenes.Count ? scenes[index].Key : null;
 		}
 
 		static MethodInfo FindMethod (Type type, string name) {
@@ -135,7 +132,7 @@ namespace UnityEngine {
 		}
 
 		// An exception in a script is logged and the frame goes on, as in the engine.
-		internal static object Run (object target, MethodInfo m, object[] args) {
+		static object Run (object target, MethodInfo m, object[] args) {
 			try {
 				return m.Invoke(target, args);
 			} catch (TargetInvocationException e) {
@@ -268,7 +265,7 @@ namespace UnityEngine {
 			}
 			loadedLevel = index;
 			sceneAwakes = new List<Component>();
-			sceneBuilders[sceneNames[index]]();
+			scenes[index].Value();
 			List<Component> awakes = sceneAwakes;
 			sceneAwakes = null;
 			foreach (Component c in awakes) {
