@@ -2,6 +2,7 @@
 // calls PRITEVIOServiceHelper makes, in the XML its XmlSerializer reads. Data lives in memory
 // while it runs. Start it with the address to listen at, for example
 //   dotnet run --project stubs/AccountService -- http://127.0.0.1:5080/
+// It reads no input and runs until it is interrupted (Ctrl+C) or killed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,10 +29,8 @@ public class AccountService {
 	public static void Main (string[] args) {
 		AccountService service = new AccountService();
 		service.Start(args.Length > 0 ? args[0] : "http://127.0.0.1:5080/");
-		Console.WriteLine("Account service listening at " + service.listener.Prefixes.First() + "; end the input to stop.");
-		while (Console.ReadLine() != null) {
-		}
-		service.Stop();
+		Console.WriteLine("Account service listening at " + service.listener.Prefixes.First() + "; stop it with Ctrl+C or kill.");
+		Thread.Sleep(Timeout.Infinite);
 	}
 
 	public void Start (string prefix) {
