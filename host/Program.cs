@@ -106,10 +106,18 @@ public static class Program {
 		return Scenes.controller.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance).GetValue(Scenes.controller);
 	}
 
-	// Selects button INDEX of the toggle group that sends MESSAGE, then sends MESSAGE with it.
+	// The rider buttons 2 to 5 that a setup menu disables while their bikes are locked.
+	static readonly string[] lockableRiders = { "tallBikeGuy", "tallBikeGirl", "twentyNinerGuy", "twentyNinerGirl" };
+
+	// Selects button INDEX of the toggle group that sends MESSAGE, then sends MESSAGE with it; a
+	// disabled button can't be pressed.
 	static void Pick (string message, int index) {
 		tk2dUIToggleButtonGroup group = null;
 		if (message == "CharacterSelected") {
+			if (index >= 2 && index <= 5 && !((tk2dUIToggleButton)Field(lockableRiders[index - 2])).enabled) {
+				Console.WriteLine("? rider " + index + " is locked");
+				return;
+			}
 			group = (tk2dUIToggleButtonGroup)Field("characterButtons");
 		} else if (message == "RoomSelected") {
 			group = (tk2dUIToggleButtonGroup)Field("selectGameGroup");

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -84,13 +85,15 @@ public class RiderChoiceTests : HostTest {
 			Assert.Equal(0, tallBike.transform.position.x);
 			Assert.False(twentyNiner.enabled);
 			Assert.Equal(100, twentyNiner.transform.position.x);
+			Do("pick CharacterSelected 2", "pick CharacterSelected 5");
+			Assert.Equal("Player Relative Controls BT", Scenes.controller.GetType().GetField("riderToStart", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scenes.controller));
 			Do("click MainMenuButtonClicked");
 		}
 	}
 
 	[Fact]
 	public void TheBigGloveAddsItsSuffixToTheRider () {
-		Start("int Big Glove Unklocked=1");
+		Start("int Big Glove Unklocked=1", "int Twenty Niner Unlocked=1");
 		Do("click SinglePlayerButtonClicked", "pick LevelSelected 0", "pick CharacterSelected 5", "click PlayButtonClicked");
 		Assert.Equal("Player Relative Controls GTN_BG", GameManager.Instance.getRider());
 		Assert.True(Find<NetworkCharacter>().isTwentyNiner);
