@@ -218,6 +218,10 @@ public class GameManager : Photon.MonoBehaviour {
 			hasTurboSpeed = false;
 		}
 
+		pickedUpSpeed = pickedUpSpeedInt > 0;
+		pickedUpInvincibility = pickedUpInvincibilityInt > 0;
+		pickedUpSpring = pickedUpSpringInt > 0;
+
 		if (PRITEVIOUsername != null && PRITEVIOUsername != string.Empty) {
 			isPlayerLoggedIn = true;
 		}

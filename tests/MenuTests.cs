@@ -131,7 +131,9 @@ public class PersistenceTests : HostTest {
 		Program.Start(prefsFile, true);
 		Assert.Equal(12, GameManager.Instance.getKills());
 		Assert.Equal(3, GameManager.Instance.getDeaths());
-		Assert.Equal(1, PlayerPrefs.GetInt("Picked Up Spring"));
+		Assert.True(GameManager.Instance.getPickedUpSpring());
 		Assert.True(GameManager.Instance.getLoginStatus());
+		Do("quit");
+		Assert.Equal(1, PlayerPrefs.GetInt("Picked Up Spring"));
 	}
 }
