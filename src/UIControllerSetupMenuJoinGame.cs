@@ -192,7 +192,7 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 			{
 				int selectedRoomIndex = selectGameGroup.SelectedIndex;
 				
-				RoomInfo selectedRoomInfo = roomsList[selectedRoomIndex];
+				RoomInfo selectedRoomInfo = roomsListAvailable[selectedRoomIndex];
 				
 				selectedRoomName = selectedRoomInfo.name;
 				
@@ -310,7 +310,7 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 			for (int i = 0; i < roomsList.Length; i++)
 			{		
 			
-				if (i < toggleButtonsArray.Length)
+				if (roomsListAvailable.Count < toggleButtonsArray.Length)
 				{
 
 					
@@ -319,7 +319,7 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 						
 						if (gameInfo.playerCount < gameInfo.maxPlayers)
 						{
-							tk2dUIToggleControl gameToggle = (tk2dUIToggleControl)toggleButtonsArray[i];
+							tk2dUIToggleControl gameToggle = (tk2dUIToggleControl)toggleButtonsArray[roomsListAvailable.Count];
 							
 							gameToggle.descriptionTextMesh.text = gameInfo.name;
 			

@@ -9,10 +9,10 @@ public class MultiplayerTests : HostTest {
 		Do("click CreateGameButtonClicked", "type gameNameInput " + room, "type displayNameInput Ann", "pick LevelSelected 2", "pick CharacterSelected 1", "click PlayButtonClicked", "wait 0.1");
 	}
 
-	// Another process's room, as the rooms file lists it.
+	// Another process's room, added to the rooms file.
 	void OtherRoom (string room, int players, int maxPlayers) {
 		string ids = string.Join(",", System.Linq.Enumerable.Range(1, players));
-		File.WriteAllText(roomsFile, "0.2\t" + room + "\t" + maxPlayers + "\t" + ids + "\tLevelName\tLevelNewBelgium\n");
+		File.AppendAllText(roomsFile, "0.2\t" + room + "\t" + maxPlayers + "\t" + ids + "\tLevelName\tLevelNewBelgium\n");
 	}
 
 	[Fact]
@@ -39,13 +39,16 @@ public class MultiplayerTests : HostTest {
 
 	[Fact]
 	public void JoiningListsRoomsWithAFreeSlotAndLoadsTheRoomsLevel () {
+		OtherRoom("Full", 2, 2);
 		OtherRoom("Arena", 1, 10);
 		Start();
 		Do("click JoinGameButtonClicked", "wait 0.1");
 		tk2dUIToggleControl first = (tk2dUIToggleControl)((UIControllerSetupMenuJoinGame)Scenes.controller).toggleButtonsArray[0];
 		Assert.Equal("Arena", first.descriptionTextMesh.text);
+		Assert.Equal(0, first.transform.position.x);
 		Do("pick RoomSelected 0", "pick CharacterSelected 0", "type displayNameInput Bob", "click PlayButtonClicked", "wait 0.1");
 		Assert.Equal("LevelNewBelgium", Scene);
+		Assert.Equal("Arena", PhotonNetwork.room.name);
 		Assert.Equal(2, PhotonNetwork.playerList.Length);
 		Assert.False(PhotonNetwork.isMasterClient);
 		Assert.NotNull(Find<NetworkCharacter>());
