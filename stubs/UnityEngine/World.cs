@@ -320,13 +320,9 @@ namespace UnityEngine {
 			map[source] = copy;
 			map[source.transform] = copy.transform;
 			made.Add(copy);
+			copy.transform.parent = parent;
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localRotation = source.transform.localRotation;
-			if (parent != null) {
-				copy.transform.parent = parent;
-				copy.transform.localPosition = source.transform.localPosition;
-				copy.transform.localRotation = source.transform.localRotation;
-			}
 			foreach (Component c in source.components) {
 				if (!(c is Transform)) {
 					Component n = (Component)Activator.CreateInstance(c.GetType(), true);
