@@ -62,7 +62,7 @@ public class BotCharacter : MonoBehaviour
 	        var epochStart = new System.DateTime(1970, 1, 1, 8, 0, 0, System.DateTimeKind.Utc);
 	        double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
 	        string id = "-" + string.Format("{0:X}", System.Convert.ToInt32(timestamp))
-	        + "-" + string.Format("{0:X}", System.Convert.ToInt32(Time.time * 1000000))
+	        + "-" + string.Format("{0:X}", System.Convert.ToInt64(Time.time * 1000000))
 	        + "-" + string.Format("{0:X}", rnd.Next(1000000000));
 	        
 	        // First call stores the new id; later calls ignore the freshly built one and return

@@ -129,7 +129,7 @@ using System;
 
 			// Three hex parts: seconds since the start time, Time.time in microseconds (2.5 s
 			// gives 2625A0), and a random number below 1000000000.
-			string newname = "-" + String.Format ("{0:X}", Convert.ToInt32(timestamp)) + "-" + String.Format ("{0:X}", Convert.ToInt32(Time.time*1000000)) + "-" + String.Format ("{0:X}", random.Next(1000000000));
+			string newname = "-" + String.Format ("{0:X}", Convert.ToInt32(timestamp)) + "-" + String.Format ("{0:X}", Convert.ToInt64(Time.time*1000000)) + "-" + String.Format ("{0:X}", random.Next(1000000000));
 
 			// if prefs has key, return the value, else store the new one
 

@@ -22,6 +22,15 @@ public class SinglePlayerRoundTests : HostTest {
 	}
 
 	[Fact]
+	public void AfterHalfAnHourAGuestsRiderAndBotsStillGetTheirName () {
+		Start();
+		Do("wait 2200", "click SinglePlayerButtonClicked", "pick LevelSelected 0", "pick CharacterSelected 0", "pick BotsSelected 0", "click PlayButtonClicked", "wait 0.1");
+		Assert.StartsWith("-", PlayerPrefs.GetString("ID"));
+		Assert.Equal(PlayerPrefs.GetString("ID"), Find<NetworkCharacter>().playerName);
+		Assert.Equal(PlayerPrefs.GetString("ID"), Find<BotCharacter>().playerName);
+	}
+
+	[Fact]
 	public void APickupSpawnerIsBlockedWhereSomethingLies () {
 		SinglePlayerRound(0);
 		PickupSpawner spawner = Find<NetworkLevel>().spawnPickups[0].GetComponent<PickupSpawner>();
