@@ -16,7 +16,7 @@ public class UIControllerSetupMenuCreateGame : MonoBehaviour {
 	
 	private int selectedLevel;
 	private int selectedRider;
-	private string levelToStart;
+	private string levelToStart = "LevelOldBelgium";
 	private string riderToStart;
 	private bool tallBikesAvailable;
 	private bool twentyNinersAvailable;
@@ -77,6 +77,9 @@ public class UIControllerSetupMenuCreateGame : MonoBehaviour {
 		twentyNinerGuy.transform.position = ngPosition;
 		twentyNinerGirl.transform.position = ngPosition2;
 		
+		// The rider group reports only a change, so its first selection is read here.
+		CharacterSelected(characterButtons);
+		
 		// Connects with game version "0.2"; only clients using the same version string are matched
 		// together.
 		if (!PhotonNetwork.connected) {
@@ -103,8 +106,8 @@ public class UIControllerSetupMenuCreateGame : MonoBehaviour {
     }
     
     /// <summary>
-    /// Indices past 2 fall back to LevelOldBelgium. If no level is ever chosen, levelToStart stays
-    /// null.
+    /// Indices past 2 fall back to LevelOldBelgium, which levelToStart also holds until a level is
+    /// chosen.
     /// </summary>
     void LevelSelected (tk2dUIToggleButtonGroup levelGroup) {
     	selectedLevel = levelGroup.SelectedIndex;

@@ -141,6 +141,8 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 		twentyNinerGuy.transform.position = positionTwentyNinerGuy;
 		twentyNinerGirl.transform.position = positionTwentyNinerGirl;
 		
+		// The rider group reports only a change, so its first selection is read here.
+		CharacterSelected(characterButtons);
 		
 		// When already connected the cached room list is drawn now; otherwise it is drawn when PUN
 		// reports the room list.

@@ -15,7 +15,7 @@ public class UIControllerSetupMenuSinglePlayer : MonoBehaviour
 	int selectedRider;    //for selected name of the riderPhysics script so we know which mesh to load for the rider
 	int selectedBots;		//for selected amount of bots
 	
-	string levelToStart;     //passed by the PlayButton into the GameManager for use when the level loads
+	string levelToStart = "LevelOldBelgium";     //passed by the PlayButton into the GameManager for use when the level loads
 	string riderToStart;    //passed by the PlayButton into the GameManager for use when the level loads
 	
 	int botsToStart;
@@ -91,6 +91,8 @@ public class UIControllerSetupMenuSinglePlayer : MonoBehaviour
 		twentyNinerGuy.transform.position = positionTwentyNinerGuy;
 		twentyNinerGirl.transform.position = positionTwentyNinerGirl;
 		
+		// The rider group reports only a change, so its first selection is read here.
+		CharacterSelected(characterButtons);
 	
 	}
 

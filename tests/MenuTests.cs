@@ -70,6 +70,10 @@ public class SinglePlayerSetupTests : HostTest {
 		Assert.True(GameManager.Instance.getSinglePlayer());
 		Assert.Equal("Player Relative Controls GC", GameManager.Instance.getRider());
 		Assert.Equal(3, Count("BOT"));
+		Do("tap 20 20", "click SinglePlayerButtonClicked", "click PlayButtonClicked");
+		Assert.Equal("LevelOldBelgium", Scene);
+		Assert.Equal("Player Relative Controls BC", GameManager.Instance.getRider());
+		Assert.NotNull(Rider());
 	}
 }
 

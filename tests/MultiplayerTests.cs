@@ -28,6 +28,15 @@ public class MultiplayerTests : HostTest {
 	}
 
 	[Fact]
+	public void PlayWithNoLevelOrRiderPickedStartsTheFirstOfEach () {
+		Start();
+		Do("click CreateGameButtonClicked", "wait 0.1", "type gameNameInput Arena", "click PlayButtonClicked", "wait 0.1");
+		Assert.Equal("LevelOldBelgium", Scene);
+		Assert.Equal("Player Relative Controls BC", GameManager.Instance.getRider());
+		Assert.NotNull(Rider());
+	}
+
+	[Fact]
 	public void ATakenNameLoadsDuplicateNameMenuWhereANewNameStartsTheLevel () {
 		OtherRoom("Arena", 1, 10);
 		CreateGame("Arena");
@@ -46,8 +55,9 @@ public class MultiplayerTests : HostTest {
 		tk2dUIToggleControl first = (tk2dUIToggleControl)((UIControllerSetupMenuJoinGame)Scenes.controller).toggleButtonsArray[0];
 		Assert.Equal("Arena", first.descriptionTextMesh.text);
 		Assert.Equal(0, first.transform.position.x);
-		Do("pick RoomSelected 0", "pick CharacterSelected 0", "type displayNameInput Bob", "click PlayButtonClicked", "wait 0.1");
+		Do("pick RoomSelected 0", "type displayNameInput Bob", "click PlayButtonClicked", "wait 0.1");
 		Assert.Equal("LevelNewBelgium", Scene);
+		Assert.Equal("Player Relative Controls BC", GameManager.Instance.getRider());
 		Assert.Equal("Arena", PhotonNetwork.room.name);
 		Assert.Equal(2, PhotonNetwork.playerList.Length);
 		Assert.False(PhotonNetwork.isMasterClient);
