@@ -224,22 +224,22 @@ public class PRITEVIOServiceHelper {
 		request.Accept = "application/xml";
 		request.Method = method;
 
-		if ( method != "GET" ) {
-			XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
-			ns.Add("i", "http://www.w3.org/2001/XMLSchema-instance");
-			ns.Add( String.Empty, "http://www.w3.org/2001/XMLSchema");
-			var sr = new XmlSerializer(typeof(T));
-			XmlWriterSettings settings = new XmlWriterSettings();
-			settings.OmitXmlDeclaration = true;
-			using (Stream requestStream = request.GetRequestStream()) {
-				XmlWriter w = XmlWriter.Create(requestStream, settings);
-				sr.Serialize(w, send, ns);
-			}
-		}
-		
 		var xmlSerializer = new XmlSerializer(typeof(TResponse));
 		var returnObj = new PRITEVIOServiceResponse<TResponse>();
 		try {
+			if ( method != "GET" ) {
+				XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
+				ns.Add("i", "http://www.w3.org/2001/XMLSchema-instance");
+				ns.Add( String.Empty, "http://www.w3.org/2001/XMLSchema");
+				var sr = new XmlSerializer(typeof(T));
+				XmlWriterSettings settings = new XmlWriterSettings();
+				settings.OmitXmlDeclaration = true;
+				using (Stream requestStream = request.GetRequestStream()) {
+					XmlWriter w = XmlWriter.Create(requestStream, settings);
+					sr.Serialize(w, send, ns);
+				}
+			}
+
 			using (var response = (HttpWebResponse)request.GetResponse()) {
 				using (var apiResponse = new StreamReader(response.GetResponseStream ())) {
 					var contents = apiResponse.ReadToEnd();
