@@ -16,6 +16,7 @@ public class BotCharacter : MonoBehaviour
 	FXManager fxManager;
 	NetworkLevel networkLevel;
 	bool listeningForCollisions;
+	bool isDebiked;
 	
 	public bool isTwentyNiner;
 	
@@ -90,6 +91,12 @@ public class BotCharacter : MonoBehaviour
 	/// count.
 	/// </summary>
 	public void debikePlayer(GameObject rootThatHitUs){
+		
+		// The destroy waits for the end of the frame; calls until then are ignored.
+		if(isDebiked){
+			return;
+		}
+		isDebiked = true;
 					
 		if(fxManager != null){
 	

@@ -25,6 +25,7 @@ using System;
 		private NetworkLevel networkLevel;
 
 		private bool listeningForCollisions;
+		private bool isDebiked;
 
 		private Animator anim;
 		private Vector3 correctPlayerPos;
@@ -171,6 +172,12 @@ using System;
 		}
 
 		public void debikePlayer(GameObject stickThatHitUs){
+
+			// The destroy waits for the end of the frame; calls until then are ignored.
+			if(isDebiked){
+				return;
+			}
+			isDebiked = true;
 
 			if(fxManager != null){
 

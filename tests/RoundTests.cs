@@ -153,10 +153,11 @@ public class BotTests : HostTest {
 	public void ABotLeavingTheArenaDiesAndIsReplaced () {
 		SinglePlayerRound(1);
 		BotController bot = Find<BotController>();
-		bot.transform.position = new Vector3(70, 1, 0);
+		bot.transform.position = new Vector3(70, 1, 70);
 		Program.Frames(2);
 		Assert.True(bot == null);
 		Assert.Equal(1, Count("BOT"));
+		Assert.Equal(1, Count("ExplodingBikeFX(Clone)") + Count("ExplodingBikeFXTN(Clone)"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Kills"));
 	}
 
