@@ -294,6 +294,7 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 	void DisplayRoomsList()
 	{
 		roomsList = PhotonNetwork.GetRoomList();
+		roomsListAvailable.Clear();
 		
 		Debug.Log("Rooms in Join Menu: " + roomsList.Length);
 	
@@ -322,6 +323,8 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 						if (gameInfo.playerCount < gameInfo.maxPlayers)
 						{
 							tk2dUIToggleControl gameToggle = (tk2dUIToggleControl)toggleButtonsArray[roomsListAvailable.Count];
+							// A button moved away by an earlier update comes back to the saved x.
+							gameToggle.transform.position = new Vector3(toggleButtonPosX, gameToggle.transform.position.y, gameToggle.transform.position.z);
 							
 							gameToggle.descriptionTextMesh.text = gameInfo.name;
 			
@@ -353,7 +356,7 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 				float posY = toggleButtonsArray[i].transform.position.y;
 				float posZ = toggleButtonsArray[i].transform.position.z;
 				
-				float posX = toggleButtonsArray[i].transform.position.x;
+				float posX = toggleButtonPosX;
 				
 				//move the button off the screen to the right
 				toggleButtonsArray[i].transform.position = new Vector3(posX - 100, posY, posZ);

@@ -52,9 +52,15 @@ public class MultiplayerTests : HostTest {
 		OtherRoom("Arena", 1, 10);
 		Start();
 		Do("click JoinGameButtonClicked", "wait 0.1");
-		tk2dUIToggleControl first = (tk2dUIToggleControl)((UIControllerSetupMenuJoinGame)Scenes.controller).toggleButtonsArray[0];
-		Assert.Equal("Arena", first.descriptionTextMesh.text);
-		Assert.Equal(0, first.transform.position.x);
+		tk2dUIToggleButton[] buttons = ((UIControllerSetupMenuJoinGame)Scenes.controller).toggleButtonsArray;
+		Assert.Equal("Arena", ((tk2dUIToggleControl)buttons[0]).descriptionTextMesh.text);
+		Assert.Equal(0, buttons[0].transform.position.x);
+		// PUN reports the room list again once another room is made.
+		OtherRoom("Second", 1, 10);
+		World.SendToAll("OnReceivedRoomListUpdate");
+		Assert.Equal("Second", ((tk2dUIToggleControl)buttons[1]).descriptionTextMesh.text);
+		Assert.Equal(0, buttons[1].transform.position.x);
+		Assert.Equal(-100, buttons[2].transform.position.x);
 		Do("pick RoomSelected 0", "type displayNameInput Bob", "click PlayButtonClicked", "wait 0.1");
 		Assert.Equal("LevelNewBelgium", Scene);
 		Assert.Equal("Player Relative Controls BC", GameManager.Instance.getRider());
