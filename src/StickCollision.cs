@@ -6,8 +6,9 @@ public class StickCollision : MonoBehaviour {
 	public GameObject stickHolder;
 	private static Dictionary<string,int> bt;
 	void OnCollisionEnter(Collision collision) { 
-        // This throws if the other collider has no attached rigidbody.
-        Debug.Log(stickHolder +"hit the other player" + collision.collider.attachedRigidbody.name);
+        // A collider with no attached rigidbody, such as level geometry, is named by itself.
+        Rigidbody otherBody = collision.collider.attachedRigidbody;
+        Debug.Log(stickHolder +"hit the other player" + (otherBody != null ? otherBody.name : collision.collider.name));
         switch (collision.collider.tag) {
             case "Head":
                 break;
