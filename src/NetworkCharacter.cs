@@ -224,8 +224,8 @@ using System;
 							}
 						}
 					}else{
-						// Buffered so players who join later still see the explosion.
-						fxManager.GetComponent<PhotonView>().RPC("ExplodingPlayerFX", PhotonTargets.AllBuffered, aimPosition, isTwentyNiner);
+						// Unbuffered, so players who join later do not replay an old explosion.
+						fxManager.GetComponent<PhotonView>().RPC("ExplodingPlayerFX", PhotonTargets.All, aimPosition, isTwentyNiner);
 					}
 
 					// start delayed timer to exit, exit transition

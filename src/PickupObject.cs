@@ -55,9 +55,9 @@ public class PickupObject : MonoBehaviour
         } else {
 		    Debug.Log("Players in room" + PhotonNetwork.playerList.Length );
             
-            // The effect is broadcast through FXManager's view and buffered so every client plays
-            // it.
-            fxManager.GetComponent<PhotonView>().RPC("PickupFX", PhotonTargets.AllBuffered, this.transform.position, PickupType);
+            // The effect is broadcast through FXManager's view, unbuffered, so every client in the
+            // room plays it once and a later joiner does not replay it.
+            fxManager.GetComponent<PhotonView>().RPC("PickupFX", PhotonTargets.All, this.transform.position, PickupType);
 
 		    // Set after the RPC; the master's Update then removes the object across the room.
 		    this.pickedUp = true;
