@@ -167,6 +167,8 @@ public class NetworkLevel : Photon.MonoBehaviour {
 
     void OnPhotonCreateFailed() {
         Debug.Log("create room failed");
+        // The name was taken after the lobby list above was read.
+        Application.LoadLevel("DuplicateNameMenu");
     }
 
     void OnJoinedRoom() {
