@@ -99,7 +99,7 @@ public class GameManager : Photon.MonoBehaviour {
 
 	int bigGloveKillsRequired = 400;
 
-	PRITEVIOServiceHelper plzHalp = new PRITEVIOServiceHelper();
+	PRITEVIOServiceHelper serviceHelper = new PRITEVIOServiceHelper();
 
 	string playerDisplayName = string.Empty;
 
@@ -152,8 +152,8 @@ public class GameManager : Photon.MonoBehaviour {
 		}
 		Application.LoadLevel(LevelToLoad);
 		savePlayerPrefs();
-		PRITEVIOServiceHelper plzHalp = new PRITEVIOServiceHelper();
-		plzHalp.PostAchievements();
+		PRITEVIOServiceHelper serviceHelper = new PRITEVIOServiceHelper();
+		serviceHelper.PostAchievements();
 	}
 	
 	public void destroyPlayer () {
@@ -569,7 +569,7 @@ public class GameManager : Photon.MonoBehaviour {
 		activeRounds = newRounds;
 	}
 	
-	public string getPlayerNameName () {
+	public string getPlayerName () {
 		return playerName;
 	}
 	

@@ -143,15 +143,15 @@ public class NetworkLevel : Photon.MonoBehaviour {
         if (allowCreate)
         {
             RoomOptions ro = new RoomOptions();
-            ExitGames.Client.Photon.Hashtable tha = new ExitGames.Client.Photon.Hashtable();
-            tha["LevelName"] = levelName;
-            ro.customRoomProperties = tha;
+            ExitGames.Client.Photon.Hashtable roomProperties = new ExitGames.Client.Photon.Hashtable();
+            roomProperties["LevelName"] = levelName;
+            ro.customRoomProperties = roomProperties;
             // Listing "LevelName" for the lobby lets players browsing rooms see which level each
             // uses.
-            string[] s = new string[] { "LevelName" };
-            ro.customRoomPropertiesForLobby = s;
+            string[] lobbyProperties = new string[] { "LevelName" };
+            ro.customRoomPropertiesForLobby = lobbyProperties;
 
-            PhotonNetwork.CreateRoom(roomToCreate, true, true, maxPlayers, ro.customRoomProperties, s);
+            PhotonNetwork.CreateRoom(roomToCreate, true, true, maxPlayers, ro.customRoomProperties, lobbyProperties);
         }
         else
         {
@@ -243,11 +243,11 @@ public class NetworkLevel : Photon.MonoBehaviour {
 
         // Spawned at the origin, then the "Player" child is moved to the spawn pose, because the
         // root's own position is not used.
-        GameObject toi = Instantiate(Resources.Load(bot), position, rotation) as GameObject;
+        GameObject botInstance = Instantiate(Resources.Load(bot), position, rotation) as GameObject;
 
-        toi.name = "BOT";
+        botInstance.name = "BOT";
 
-        GameObject player = toi.transform.FindChild("Player").gameObject;
+        GameObject player = botInstance.transform.FindChild("Player").gameObject;
 
         player.GetComponent<BotController>().isHit = false;
 

@@ -41,41 +41,41 @@ public class UIControllerSetupMenuCreateGame : MonoBehaviour {
 			displayNameInput.Text = savedDisplayName;
 		}
 		
-		Vector3 tgPosition = tallBikeGuy.transform.position;
-		Vector3 tgPosition2 = tallBikeGirl.transform.position;
-		Vector3 ngPosition = twentyNinerGuy.transform.position;
-		Vector3 ngPosition2 = twentyNinerGirl.transform.position;
+		Vector3 positionTallBikeGuy = tallBikeGuy.transform.position;
+		Vector3 positionTallBikeGirl = tallBikeGirl.transform.position;
+		Vector3 positionTwentyNinerGuy = twentyNinerGuy.transform.position;
+		Vector3 positionTwentyNinerGirl = twentyNinerGirl.transform.position;
 		
 		// Locked riders are moved to x = 100 and disabled; unlocked ones go back to the x of
 		// tallBikeGuy.
-		float saveX = tallBikeGuy.transform.position.x;		
+		float positionCharacterX = tallBikeGuy.transform.position.x;		
 		if (!tallBikesAvailable) {
 			tallBikeGuy.enabled = false;
 			tallBikeGirl.enabled = false;
-			tgPosition.x = 100f;
-			tgPosition2.x = 100f;
+			positionTallBikeGuy.x = 100f;
+			positionTallBikeGirl.x = 100f;
 		} else {	
 			tallBikeGuy.enabled = true;
 			tallBikeGirl.enabled = true;
-			tgPosition.x = saveX;
-			tgPosition2.x = saveX;
+			positionTallBikeGuy.x = positionCharacterX;
+			positionTallBikeGirl.x = positionCharacterX;
 		}		
-		tallBikeGuy.transform.position = tgPosition;
-		tallBikeGirl.transform.position = tgPosition2;
+		tallBikeGuy.transform.position = positionTallBikeGuy;
+		tallBikeGirl.transform.position = positionTallBikeGirl;
 		
 		if (!twentyNinersAvailable) {
 			twentyNinerGuy.enabled = false;
 			twentyNinerGirl.enabled = false;
-			ngPosition.x = 100f;
-			ngPosition2.x = 100f;
+			positionTwentyNinerGuy.x = 100f;
+			positionTwentyNinerGirl.x = 100f;
 		} else {
 			twentyNinerGuy.enabled = true;
 			twentyNinerGirl.enabled = true;
-			ngPosition.x = saveX;
-			ngPosition2.x = saveX;
+			positionTwentyNinerGuy.x = positionCharacterX;
+			positionTwentyNinerGirl.x = positionCharacterX;
 		}		
-		twentyNinerGuy.transform.position = ngPosition;
-		twentyNinerGirl.transform.position = ngPosition2;
+		twentyNinerGuy.transform.position = positionTwentyNinerGuy;
+		twentyNinerGirl.transform.position = positionTwentyNinerGirl;
 		
 		// The rider group reports only a change, so its first selection is read here.
 		CharacterSelected(characterButtons);
