@@ -115,13 +115,13 @@ public class BotCharacter : MonoBehaviour
 			FXManager fxMan = networkLevel.GetComponent<FXManager>();
 			if(isTwentyNiner){
 				if(fxMan.explodingBikeFXPrefabTN != null){
-					GameObject clone = (GameObject) Instantiate(fxMan.explodingBikeFXPrefabTN, explosionPosition, Quaternion.identity);
+					Instantiate(fxMan.explodingBikeFXPrefabTN, explosionPosition, Quaternion.identity);
 				}
 				
 			}
 			else{
 				if(fxMan.explodingBikeFXPrefab != null){
-					GameObject clone = (GameObject) Instantiate(fxMan.explodingBikeFXPrefab, explosionPosition, Quaternion.identity);
+					Instantiate(fxMan.explodingBikeFXPrefab, explosionPosition, Quaternion.identity);
 				}
 			}
 		

@@ -21,7 +21,7 @@ public class ExplodeOnAwake : MonoBehaviour {
 		
 		// Static gibs keep the exploding object's position and rotation.
 		foreach(GameObject gib in staticGibs){
-			GameObject spawnedGib = Instantiate(gib, transform.position, transform.rotation) as GameObject;
+			Instantiate(gib, transform.position, transform.rotation);
 		}
 	}
 	

@@ -20,12 +20,12 @@ public class FXManager : MonoBehaviour {
 	void ExplodingPlayerFX(Vector3 startPosition, bool isTwentyNiner) {
 		if(isTwentyNiner){
 			if(explodingBikeFXPrefabTN != null){
-				GameObject clone = (GameObject) Instantiate(explodingBikeFXPrefabTN, startPosition, Quaternion.identity);
+				Instantiate(explodingBikeFXPrefabTN, startPosition, Quaternion.identity);
 			}
 		}
 		else{
 			if(explodingBikeFXPrefab != null){
-				GameObject clone = (GameObject) Instantiate(explodingBikeFXPrefab, startPosition, Quaternion.identity);
+				Instantiate(explodingBikeFXPrefab, startPosition, Quaternion.identity);
 			}
 		}
 	}
@@ -33,18 +33,16 @@ public class FXManager : MonoBehaviour {
 	[RPC]
 	void PickupFX(Vector3 startPosition, string typeOfPickup) {
 		
-		GameObject clone;
-		
 		// Unknown pickup names spawn nothing; a known name with no sound assigned fails when
 		// instantiated.
 		if(typeOfPickup == "BigGlove"){
-			clone = (GameObject) Instantiate(BigGloveSound, startPosition, Quaternion.identity);
+			Instantiate(BigGloveSound, startPosition, Quaternion.identity);
 		}
 		if(typeOfPickup == "Bottle"){
-			clone = (GameObject) Instantiate(BottleSound, startPosition, Quaternion.identity);
+			Instantiate(BottleSound, startPosition, Quaternion.identity);
 		}
 		if(typeOfPickup == "Rocket"){
-			clone = (GameObject) Instantiate(RocketSound, startPosition, Quaternion.identity);
+			Instantiate(RocketSound, startPosition, Quaternion.identity);
 		}
 	}
 	

@@ -212,13 +212,13 @@ using System;
 
 						if(isTwentyNiner == true){
 							if(levelFxManager.explodingBikeFXPrefabTN != null){
-								GameObject res = (GameObject)Instantiate(levelFxManager.explodingBikeFXPrefabTN, aimPosition, Quaternion.identity);
+								Instantiate(levelFxManager.explodingBikeFXPrefabTN, aimPosition, Quaternion.identity);
 							}else{
 								// no prefab
 							}
 						}else{
 							if(levelFxManager.explodingBikeFXPrefab != null){
-								GameObject res = (GameObject)Instantiate(levelFxManager.explodingBikeFXPrefab, aimPosition, Quaternion.identity);
+								Instantiate(levelFxManager.explodingBikeFXPrefab, aimPosition, Quaternion.identity);
 							}else{
 								// no prefab
 							}

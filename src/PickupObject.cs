@@ -32,22 +32,18 @@ public class PickupObject : MonoBehaviour
 
         Debug.Log("Picked up " + PickupType);
         if (isSinglePlayer) {
-            GameObject obj;
-
-            string type = PickupType;
-
             this.pickedUp = true;
 
             // PickupType must be "Spring", "Bottle" or "Rocket"; any other value plays no sound.
-            switch(type) {
+            switch(PickupType) {
                 case "Spring":
-                    obj = (GameObject)Instantiate(SpringSound, transform.position, Quaternion.identity);
+                    Instantiate(SpringSound, transform.position, Quaternion.identity);
                     break;
                 case "Bottle":
-                    obj = (GameObject)Instantiate(BottleSound, transform.position, Quaternion.identity);
+                    Instantiate(BottleSound, transform.position, Quaternion.identity);
                     break;
                 case "Rocket":
-                    obj = (GameObject)Instantiate(RocketSound, transform.position, Quaternion.identity);
+                    Instantiate(RocketSound, transform.position, Quaternion.identity);
                     break;
             }
             
