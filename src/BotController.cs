@@ -119,7 +119,7 @@ public class BotController : MonoBehaviour {
 		
 			if(collision.collider.transform.root!=gameObject.transform.root){
 				
-				GameObject hitPlayer = collision.collider.transform.root.transform.Find("Player").gameObject;
+				GameObject hitPlayer = collision.collider.transform.root.Find("Player").gameObject;
 				// isHit is never cleared here, so a bot can be debiked by a stick only once.
 				if(isHit == false){
 					
@@ -142,9 +142,7 @@ public class BotController : MonoBehaviour {
 			if(isGrounded()){
 				if(isBigJump){
 					
-					float adjustedBigJump = jumpSpeed*jumpFactor;
-					
-					rigidbody.AddForce(Vector3.up * adjustedBigJump);
+					rigidbody.AddForce(Vector3.up * (jumpSpeed*jumpFactor));
 					
 				}else{
 					rigidbody.AddForce(Vector3.up * jumpSpeed);
@@ -190,17 +188,17 @@ public class BotController : MonoBehaviour {
 		
 		// Any position outside y 0 to 100 or x, z beyond 65 counts as leaving the arena.
 		if(transform.position.y < -0.1 || transform.position.y > 100){
-			GameObject fellPlayer = transform.transform.root.transform.Find("Player").gameObject;
+			GameObject fellPlayer = transform.root.Find("Player").gameObject;
 			parentGameObj.GetComponent<BotCharacter>().debikePlayer(fellPlayer);
 		}
 		
 		if(transform.position.x < -65 || transform.position.x > 65){
-			GameObject fellPlayer = transform.transform.root.transform.Find("Player").gameObject;
+			GameObject fellPlayer = transform.root.Find("Player").gameObject;
 			parentGameObj.GetComponent<BotCharacter>().debikePlayer(fellPlayer);
 		}
 		
 		if(transform.position.z < -65 || transform.position.z > 65){
-			GameObject fellPlayer = transform.transform.root.transform.Find("Player").gameObject;
+			GameObject fellPlayer = transform.root.Find("Player").gameObject;
 			parentGameObj.GetComponent<BotCharacter>().debikePlayer(fellPlayer);
 		}
 		
@@ -226,7 +224,7 @@ public class BotController : MonoBehaviour {
 					rotationVector.z = thisTransform.rotation.eulerAngles.z;
 					rotationVector.x = thisTransform.rotation.eulerAngles.x;
 					
-					thisTransform.rotation = Quaternion.Slerp(transform.rotation,Quaternion.Euler(rotationVector),Time.deltaTime*1);
+					thisTransform.rotation = Quaternion.Slerp(transform.rotation,Quaternion.Euler(rotationVector),Time.deltaTime);
 				}
 				
 				// Play walk forward animation

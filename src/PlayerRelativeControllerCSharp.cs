@@ -66,12 +66,9 @@ public class PlayerRelativeControllerCSharp : MonoBehaviour {
 		// becomes 18.
 		if (hasTurboSpeed) {
 			//increase the movement and rotation speed by the turbo factor
-			float fs = (forwardSpeed * turboSpeedFactor);
-			float bs = (backwardSpeed * turboSpeedFactor);
-			Vector2 rs = new Vector2(rotationSpeed.x * turboSpeedFactor, rotationSpeed.y * turboSpeedFactor);
-			forwardSpeed = fs;
-			backwardSpeed = bs;
-			rotationSpeed = rs;	
+			forwardSpeed = forwardSpeed * turboSpeedFactor;
+			backwardSpeed = backwardSpeed * turboSpeedFactor;
+			rotationSpeed = new Vector2(rotationSpeed.x * turboSpeedFactor, rotationSpeed.y * turboSpeedFactor);
 		}
 		isHit = false;
         hud = cameraHUD.GetComponent<HUD>();
@@ -149,11 +146,10 @@ public class PlayerRelativeControllerCSharp : MonoBehaviour {
     	if (collision.collider.tag == "Stick") {
 		   if (collision.collider.transform.root != transform.root) {
 		   		//The stick belongs to someone else (which may cause a KILL)
-		   		GameObject firstCollider = collision.collider.gameObject;        	
 		        if (!this.isHit) {
 		        	if (!isInvincible) {
 		        		this.isHit = true;
-		        		parentGameObj.GetComponent<NetworkCharacter>().debikePlayer(firstCollider);
+		        		parentGameObj.GetComponent<NetworkCharacter>().debikePlayer(collision.collider.gameObject);
 		        	}
 		        } else {
 		           //player already hit once, the opponent stick is sitting on top of the player stick
@@ -206,8 +202,7 @@ public class PlayerRelativeControllerCSharp : MonoBehaviour {
 			if (Input.GetAxis("Vertical")>0)
 			{
 				if (isTurboSpeed) {
-					float fwdSpeed = (forwardSpeed * turboSpeedFactor);
-					movement *= fwdSpeed;
+					movement *= forwardSpeed * turboSpeedFactor;
 				} else {
 					movement *= forwardSpeed;
 				}
@@ -220,8 +215,7 @@ public class PlayerRelativeControllerCSharp : MonoBehaviour {
 	        if (Input.GetAxis("Vertical")<0)
 			{
 				if (isTurboSpeed) {
-					float fwdSpeed = (backwardSpeed * turboSpeedFactor);
-					movement *= fwdSpeed;
+					movement *= backwardSpeed * turboSpeedFactor;
 				} else {
 					movement *= backwardSpeed;
 				}
@@ -234,8 +228,7 @@ public class PlayerRelativeControllerCSharp : MonoBehaviour {
 	            if (Input.GetKeyDown("space")) {
 	                velocity = character.velocity;
 	                if (isBigJump) {
-	                	float fwdSpeed = (jumpSpeed * jumpFactor);
-	                	velocity.y = fwdSpeed;
+	                	velocity.y = jumpSpeed * jumpFactor;
 	                } else {
 	                	velocity.y = jumpSpeed;
 	                }
@@ -265,9 +258,8 @@ public class PlayerRelativeControllerCSharp : MonoBehaviour {
 			if (character.isGrounded) {
 				position = new Vector3(rotateY,0,0);
 				if (isTurboSpeed) {
-					Vector2 rs = new Vector2(rotationSpeed.x * turboSpeedFactor, rotationSpeed.y * turboSpeedFactor);
-					position.x *= rs.x;
-					position.y *= rs.y;	
+					position.x *= rotationSpeed.x * turboSpeedFactor;
+					position.y *= rotationSpeed.y * turboSpeedFactor;	
 				} else {
 					position.x *= rotationSpeed.x;
 					position.y *= rotationSpeed.y;	
@@ -285,8 +277,7 @@ public class PlayerRelativeControllerCSharp : MonoBehaviour {
 			if (moveJoystick.position.y > 0)
 			{
 				if (isTurboSpeed) {
-					float fwdSpeed = (forwardSpeed * turboSpeedFactor);
-					movement *= fwdSpeed * mouseXY.y; //manually setting y-input only
+					movement *= forwardSpeed * turboSpeedFactor * mouseXY.y; //manually setting y-input only
 				} else {
 					movement *= forwardSpeed * mouseXY.y; //manually setting y-input only
 				}
@@ -295,8 +286,7 @@ public class PlayerRelativeControllerCSharp : MonoBehaviour {
 			else
 			{
 				if (isTurboSpeed) {
-					float fwdSpeed = (backwardSpeed * turboSpeedFactor);
-					movement *= fwdSpeed * mouseXY.y; //manually setting y-input only
+					movement *= backwardSpeed * turboSpeedFactor * mouseXY.y; //manually setting y-input only
 				} else {
 					movement *= backwardSpeed * mouseXY.y; //manually setting y-input only
 				}
@@ -339,9 +329,8 @@ public class PlayerRelativeControllerCSharp : MonoBehaviour {
 			{
 				position = rotateJoystick.position;
 				if (isTurboSpeed) {
-					Vector2 rs = new Vector2(rotationSpeed.x * turboSpeedFactor, rotationSpeed.y * turboSpeedFactor);
-					position.x *= rs.x;
-					position.y *= rs.y;	
+					position.x *= rotationSpeed.x * turboSpeedFactor;
+					position.y *= rotationSpeed.y * turboSpeedFactor;	
 				} else {
 					position.x *= rotationSpeed.x;
 					position.y *= rotationSpeed.y;	
