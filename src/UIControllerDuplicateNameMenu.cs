@@ -20,10 +20,9 @@ public class UIControllerDuplicateNameMenu : MonoBehaviour {
     void StartGame() {
     	string gameName = gameNameInput.Text;
 		GameManager.Instance.setRoomToCreate(gameName);
-		string levelToLoad = GameManager.Instance.getLevel();
 		
 		Debug.Log("Set gameToCreate to "+gameName);
-		Application.LoadLevel(levelToLoad);
+		Application.LoadLevel(GameManager.Instance.getLevel());
     }	
 	
 	// Use this for initialization

@@ -32,12 +32,9 @@ public class UIControllerLoginMenu : MonoBehaviour {
 		logoutPos = logoutSection.transform.position;
 		waitingPos = waitingSection.transform.position;
 		// The off-screen positions are the starting positions shifted 100 units up on y.
-		float tempY = logoutPos.y + 100f;
-		logoutOffPos = new Vector3(logoutPos.x,tempY,logoutPos.z);
-		tempY = loginPos.y + 100f;
-		loginOffPos = new Vector3(loginPos.x,tempY,loginPos.z);
-		tempY = waitingPos.y + 100f;
-		waitingOffPos = new Vector3(waitingPos.x,tempY,waitingPos.z);
+		logoutOffPos = new Vector3(logoutPos.x,logoutPos.y + 100f,logoutPos.z);
+		loginOffPos = new Vector3(loginPos.x,loginPos.y + 100f,loginPos.z);
+		waitingOffPos = new Vector3(waitingPos.x,waitingPos.y + 100f,waitingPos.z);
 		errorMesh.text = "Enter your ZenvoNia credentials:";
 		errorMesh.Commit();
 		if (GameManager.Instance.getLoginStatus()) {
@@ -124,7 +121,7 @@ public class UIControllerLoginMenu : MonoBehaviour {
 		PRITEVIOServiceHelper helper = new PRITEVIOServiceHelper();
 		string result = helper.LogIn(username,password);
 		if (result!=null && result!=string.Empty) {
-			errorMesh.text = result.ToString();	
+			errorMesh.text = result;	
 			errorMesh.Commit();		
 			showLogin();
 		} else {

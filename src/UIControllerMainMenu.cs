@@ -20,10 +20,8 @@ public class UIControllerMainMenu : MonoBehaviour {
 		GameManager.Instance.loadPlayerPrefs();
 		loginPos = loginButton.transform.position;
 		logoutPos = logoutButton.transform.position;
-		float tempY = logoutPos.y + 100f;
-		logoutOffPos = new Vector3(logoutPos.x,tempY,logoutPos.z);
-		tempY = loginPos.y + 100f;
-		loginOffPos = new Vector3(loginPos.x,tempY,loginPos.z);
+		logoutOffPos = new Vector3(logoutPos.x,logoutPos.y + 100f,logoutPos.z);
+		loginOffPos = new Vector3(loginPos.x,loginPos.y + 100f,loginPos.z);
 		// The login and logout buttons swap by moving 100 units up, the same way as on the login
 		// menu.
 		if (GameManager.Instance.getLoginStatus()) {

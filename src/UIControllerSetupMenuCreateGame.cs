@@ -159,8 +159,7 @@ public class UIControllerSetupMenuCreateGame : MonoBehaviour {
 		// The suffix goes on each time a rider is picked, so the prefab name is like "Player
 		// Relative Controls GT_BG".
 		if (hasBigGlove) {
-			string tempRider = riderToStart + "_BG";
-			riderToStart = tempRider;
+			riderToStart = riderToStart + "_BG";
 		}
 		
 		
@@ -170,8 +169,7 @@ public class UIControllerSetupMenuCreateGame : MonoBehaviour {
     
     void StartGame() {
     	string gameName = gameNameInput.Text;
-    	string displayName = displayNameInput.Text;
-    	GameManager.Instance.setPlayerDisplayName(displayName);
+    	GameManager.Instance.setPlayerDisplayName(displayNameInput.Text);
 		GameManager.Instance.setRoomToCreate(gameName);
 		GameManager.Instance.setLevel(levelToStart);
 		GameManager.Instance.setRider(riderToStart);

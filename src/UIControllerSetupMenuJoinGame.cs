@@ -192,9 +192,7 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 		{		
 			if (PhotonNetwork.connectedAndReady == true)
 			{
-				int selectedRoomIndex = selectGameGroup.SelectedIndex;
-				
-				RoomInfo selectedRoomInfo = roomsListAvailable[selectedRoomIndex];
+				RoomInfo selectedRoomInfo = roomsListAvailable[selectGameGroup.SelectedIndex];
 				
 				selectedRoomName = selectedRoomInfo.name;
 				
@@ -261,9 +259,8 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 		{
 			//this bool only ever gets set when the player unlocked the big glove. 
 			//This takes care of finding the correct script by substituting the correct text strings.
-			string newRiderToStart = riderToStart + "_BG";
 			// Example: index 1 with the big glove gives "Player Relative Controls GC_BG".
-			riderToStart = newRiderToStart;
+			riderToStart = riderToStart + "_BG";
 		}
 						
 	}
@@ -274,9 +271,7 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 	/// </summary>
 	void StartGame()
 	{
-		string displayName = displayNameInput.Text;
-		
-		GameManager.Instance.setPlayerDisplayName(displayName);
+		GameManager.Instance.setPlayerDisplayName(displayNameInput.Text);
 		
 		GameManager.Instance.setRoomToJoin(selectedRoomName);
 		GameManager.Instance.setLevel(selectedLevel);			//pass the level to load into the GameManager for use at Join
@@ -301,9 +296,6 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 		//check to see if any games are avaialble
 		
 		//we want to only see the Open games that have been created by the player
-		
-		//new array that has set the Length equal to the amount of rooms
-		tk2dUIToggleButton[] gamesArray = new tk2dUIToggleButton[roomsList.Length];
 		
 		if (roomsList.Length > 0)
 		{
@@ -356,10 +348,8 @@ public class UIControllerSetupMenuJoinGame : MonoBehaviour
 				float posY = toggleButtonsArray[i].transform.position.y;
 				float posZ = toggleButtonsArray[i].transform.position.z;
 				
-				float posX = toggleButtonPosX;
-				
 				//move the button off the screen to the right
-				toggleButtonsArray[i].transform.position = new Vector3(posX - 100, posY, posZ);
+				toggleButtonsArray[i].transform.position = new Vector3(toggleButtonPosX - 100, posY, posZ);
 				
 			}
 		}

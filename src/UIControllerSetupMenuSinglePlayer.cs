@@ -116,10 +116,9 @@ public class UIControllerSetupMenuSinglePlayer : MonoBehaviour
 		
 		
 		//this works in similiar fashion to the level selector, because the bot slection is just an offset
-		int newBotsToStart = selectedBots + 1;
-		botsToStart = newBotsToStart;
+		botsToStart = selectedBots + 1;
 		
-		Debug.Log("selected " + newBotsToStart + " bots");
+		Debug.Log("selected " + botsToStart + " bots");
 		
 	}
 
@@ -187,8 +186,7 @@ public class UIControllerSetupMenuSinglePlayer : MonoBehaviour
 		{
 			//this bool only ever gets set when the player unlocked the big glove. 
 			//This takes care of finding the correct script by substituting the correct text strings.
-			string newRiderToStart = riderToStart + "_BG";
-			riderToStart = newRiderToStart;
+			riderToStart = riderToStart + "_BG";
 		}
 		
 	}
