@@ -181,14 +181,11 @@ public class NetworkLevel : Photon.MonoBehaviour {
         string timeStamp = System.DateTime.Now.ToString();
         // Local time string plus a 4-digit random number, so two objects named in the same second
         // are still unlikely to clash.
-        string uniqueString = timeStamp + UnityEngine.Random.Range(1000, 9999).ToString();
-        return uniqueString;
+        return timeStamp + UnityEngine.Random.Range(1000, 9999).ToString();
     }
 
     // http://answers.unity3d.com/questions/15291/find-all-free-spawn-point-locations.html
     GameObject GetSpawnPoint() {
-        GameObject levelScripts = GameObject.Find("LevelScripts");
-        GameObject[] spawnPoints = this.spawnPoints;
         List<GameObject> allFreeSpawns = new List<GameObject>();
         
        // Only colliders on PlayerLayer count as occupying a spawn point; pickups and scenery do
@@ -213,8 +210,7 @@ public class NetworkLevel : Photon.MonoBehaviour {
 			// two elements.
 			return spawnPoints[1];			
 		}       
-		GameObject singleObjectFreeSpawn = allFreeSpawns[UnityEngine.Random.Range(0,allFreeSpawns.Count)];
-		return singleObjectFreeSpawn;        
+		return allFreeSpawns[UnityEngine.Random.Range(0,allFreeSpawns.Count)];        
 	}
 
     void StartSinglePlayerGame() {
@@ -266,8 +262,6 @@ public class NetworkLevel : Photon.MonoBehaviour {
     }
 
     void InstantiatePlayerCharacter() {
-        string toi = riderToInstantiate;
-
         // Get a random entry location
         GameObject randomSpawn = GetSpawnPoint();
 
@@ -285,12 +279,12 @@ public class NetworkLevel : Photon.MonoBehaviour {
 
         GameObject obj;
         if (isSinglePlayer) {
-            obj = Instantiate(Resources.Load(toi), position, rotation) as GameObject;
+            obj = Instantiate(Resources.Load(riderToInstantiate), position, rotation) as GameObject;
         } else {
             string nameToAssign = GameManager.Instance.getPlayerDisplayName();
             // Group 0; this client owns the view, so the name RPC below can be sent from it.
-            obj = PhotonNetwork.Instantiate(toi, position, rotation, 0);
-            PhotonView p = (obj).GetPhotonView();
+            obj = PhotonNetwork.Instantiate(riderToInstantiate, position, rotation, 0);
+            PhotonView p = obj.GetPhotonView();
             p.owner.name = nameToAssign;
             // AllBuffered makes players who join later also receive the name.
             p.RPC("SetName", PhotonTargets.AllBuffered, nameToAssign);
@@ -377,7 +371,7 @@ public class NetworkLevel : Photon.MonoBehaviour {
                 Debug.Log("Players in room at pickup spawn " + PhotonNetwork.playerList.Length);
                 // Scene objects belong to the room, not a player, so they stay when the spawning
                 // player leaves.
-                GameObject obj = PhotonNetwork.InstantiateSceneObject(pickupsList[pickupInt], position, rotation, 0, null);
+                PhotonNetwork.InstantiateSceneObject(pickupsList[pickupInt], position, rotation, 0, null);
             }
         }
     }
@@ -444,7 +438,7 @@ public class NetworkLevel : Photon.MonoBehaviour {
             PickupObject pickupObj = pickup.GetComponent<PickupObject>();
             if (pickupObj != null)
             {
-                if (pickupObj.GetComponent<PickupObject>().pickedUp)
+                if (pickupObj.pickedUp)
                 {
                     Debug.Log("Players in room" + PhotonNetwork.playerList.Length);
                     if (isSinglePlayer)

@@ -214,9 +214,8 @@ public class PRITEVIOServiceHelper {
 
 	//This is the job of this class - use to make calls against service layer...
 	static PRITEVIOServiceResponse<TResponse> RequestHelper<T, TResponse> ( T send, string point, string method, string token) {
-		var apiUrl = PRITEVIO_SERVICE_URL;
 		System.Net.ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(Validator);
-		var request = (HttpWebRequest)WebRequest.Create(apiUrl + point);
+		var request = (HttpWebRequest)WebRequest.Create(PRITEVIO_SERVICE_URL + point);
 		if(!String.IsNullOrEmpty(token)) {
 			request.Headers.Add("X-Token", token);
 		}

@@ -45,9 +45,7 @@ public class PickupSpawner : MonoBehaviour
         {
             Debug.Log("already a spanwer");
         } else {
-            string toi = pickupsList[pickupInt];
-
-            pickupObj = Instantiate(Resources.Load(toi), position, rotation) as GameObject;
+            pickupObj = Instantiate(Resources.Load(pickupsList[pickupInt]), position, rotation) as GameObject;
         }
     }
     
