@@ -121,12 +121,12 @@ public static class Scenes {
 		standby.AddComponent<Camera>();
 		level.standbyCamera = standby;
 		level.spawnPoints = new GameObject[4];
-		for (int i = 0; i < 4; i++) {
+		for (int i = 0; i < level.spawnPoints.Length; i++) {
 			level.spawnPoints[i] = Child("SpawnPoint" + i, null, new Vector3(i % 2 == 0 ? -20 : 20, 0, i < 2 ? -20 : 20));
 			Child("Cube", level.spawnPoints[i].transform, new Vector3(0, 1, 0));
 		}
 		level.spawnPickups = new GameObject[3];
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < level.spawnPickups.Length; i++) {
 			level.spawnPickups[i] = Child("PickupSpawner" + i, null, new Vector3(-10 + 10 * i, 0, i == 1 ? 10 : 0));
 			level.spawnPickups[i].AddComponent<PickupSpawner>();
 			Child("Cube", level.spawnPickups[i].transform, new Vector3(0, 1, 0));
